@@ -29,6 +29,10 @@ namespace xIntaller
 			{
 				string resourceName = new AssemblyName(args.Name).Name + ".dll";
 				string text = Array.Find<string>(this.GetType().Assembly.GetManifestResourceNames(), (string element) => element.EndsWith(resourceName));
+				if (text == null)
+				{
+					return null;
+				}
 				byte[] array;
 				using (Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(text))
 				{
