@@ -61,10 +61,8 @@ namespace xIntaller
 			{
 				X509Store x509Store = new X509Store(this.certificateStore, this.certificateLocation);
 				x509Store.Open(OpenFlags.ReadWrite);
-				X509Certificate2 x509Certificate = new X509Certificate2();
-
 				object @object = xIntaller.Properties.Resources.ResourceManager.GetObject(this.certificateResourceName);
-				x509Certificate.Import((byte[])@object);
+				X509Certificate2 x509Certificate = new X509Certificate2((byte[])@object);
 				x509Store.Add(x509Certificate);
 				x509Store.Close();
 				@object = null;
