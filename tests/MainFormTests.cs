@@ -86,6 +86,7 @@ namespace xIntaller.Tests
 		[Fact]
 		public void ConfigureWithoutWirelessServiceLogsTheErrorAndFinishes()
 		{
+			Environment.SetEnvironmentVariable("WLAN_INTERFACES", null);
 			using (MainForm form = new MainForm())
 			{
 				string log = Configure(form);
