@@ -36,6 +36,7 @@ namespace xIntaller
 					X509Certificate2 current = enumerator.Current;
 					if (current.Subject.ToString() == this.certificateName)
 					{
+						x509Store.Close();
 						return true;
 					}
 				}
