@@ -1,5 +1,4 @@
 using System.Security.Cryptography.X509Certificates;
-using System.Windows.Forms;
 
 namespace xIntaller
 {
@@ -30,11 +29,9 @@ namespace xIntaller
 			{
 				X509Store x509Store = new X509Store(this.certificateStore, this.certificateLocation);
 				x509Store.Open(OpenFlags.ReadOnly);
-				X509Certificate2Enumerator enumerator = x509Store.Certificates.GetEnumerator();
-				while (enumerator.MoveNext())
+				foreach (X509Certificate2 certificate in x509Store.Certificates)
 				{
-					X509Certificate2 current = enumerator.Current;
-					if (current.Subject.ToString() == this.certificateName)
+					if (certificate.Subject == this.certificateName)
 					{
 						x509Store.Close();
 						return true;
@@ -62,11 +59,10 @@ namespace xIntaller
 			{
 				X509Store x509Store = new X509Store(this.certificateStore, this.certificateLocation);
 				x509Store.Open(OpenFlags.ReadWrite);
-				object @object = xIntaller.Properties.Resources.ResourceManager.GetObject(this.certificateResourceName);
-				X509Certificate2 x509Certificate = new X509Certificate2((byte[])@object);
+				byte[] certificateData = (byte[])xIntaller.Properties.Resources.ResourceManager.GetObject(this.certificateResourceName);
+				X509Certificate2 x509Certificate = new X509Certificate2(certificateData);
 				x509Store.Add(x509Certificate);
 				x509Store.Close();
-				@object = null;
 				result = true;
 			}
 			catch
