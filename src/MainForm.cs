@@ -28,40 +28,40 @@ namespace xIntaller
 			ResolveEventHandler resolveEventHandler = delegate(object sender, ResolveEventArgs args)
 			{
 				string resourceName = new AssemblyName(args.Name).Name + ".dll";
-				string text = Array.Find<string>(this.GetType().Assembly.GetManifestResourceNames(), (string element) => element.EndsWith(resourceName));
-				if (text == null)
+				string manifestResourceName = Array.Find<string>(this.GetType().Assembly.GetManifestResourceNames(), (string element) => element.EndsWith(resourceName));
+				if (manifestResourceName == null)
 				{
 					return null;
 				}
-				byte[] array;
-				using (Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(text))
+				byte[] assemblyBytes;
+				using (Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(manifestResourceName))
 				{
-					array = new byte[manifestResourceStream.Length];
+					assemblyBytes = new byte[manifestResourceStream.Length];
 					// A single Read is relied on to fill the whole buffer sized from the stream
 					// length.
-					manifestResourceStream.Read(array, 0, array.Length);
+					manifestResourceStream.Read(assemblyBytes, 0, assemblyBytes.Length);
 				}
-				return Assembly.Load(array);
+				return Assembly.Load(assemblyBytes);
 			};
 			currentDomain.AssemblyResolve += resolveEventHandler;
 			this.InitializeComponent();
 		}
 
-		private void btnInstallProfile_Click_1(object sender, EventArgs e)
+		private void btnInstallProfile_Click(object sender, EventArgs e)
 		{
 			this.btnInstallProfile.Enabled = false;
 			this.logBox.SuspendLayout();
 			this.logBox.Text = "Start...\r\n\r\nInstalacja certyfikatu... ";
-			CertInstaller certInstaller = new CertInstaller("CN=univ-CA, DC=univ, DC=peltara", "univ_ca");
-			CertInstaller certInstaller2 = new CertInstaller("E=pki@campus.example, CN=Uniwersytet Peltaraski - CA ROOT, OU=US MIVETRA, O=Uniwersytet Peltaraski, L=Peltara, S=Zachodniopomorskie, C=PL", "us_ca");
-			CertInstaller certInstaller3 = new CertInstaller("E=pki@campus.example, CN=Uniwersytet Peltaraski - Radius Server, OU=US MIVETRA, O=Uniwersytet Peltaraski, S=Zachodniopomorskie, C=PL", "us_radius_server");
-			bool flag = false;
+			CertInstaller univCaInstaller = new CertInstaller("CN=univ-CA, DC=univ, DC=peltara", "univ_ca");
+			CertInstaller usCaInstaller = new CertInstaller("E=pki@campus.example, CN=Uniwersytet Peltaraski - CA ROOT, OU=US MIVETRA, O=Uniwersytet Peltaraski, L=Peltara, S=Zachodniopomorskie, C=PL", "us_ca");
+			CertInstaller usRadiusServerInstaller = new CertInstaller("E=pki@campus.example, CN=Uniwersytet Peltaraski - Radius Server, OU=US MIVETRA, O=Uniwersytet Peltaraski, S=Zachodniopomorskie, C=PL", "us_radius_server");
+			bool certificatesInstalled = false;
 			// Each certificate is checked and installed on its own. The previous result goes after
 			// the && so a failure does not short-circuit the remaining installs.
-			flag = certInstaller.IsInstalled() || certInstaller.Install();
-			flag = (certInstaller2.IsInstalled() || certInstaller2.Install()) && flag;
-			flag = (certInstaller3.IsInstalled() || certInstaller3.Install()) && flag;
-			if (flag)
+			certificatesInstalled = univCaInstaller.IsInstalled() || univCaInstaller.Install();
+			certificatesInstalled = (usCaInstaller.IsInstalled() || usCaInstaller.Install()) && certificatesInstalled;
+			certificatesInstalled = (usRadiusServerInstaller.IsInstalled() || usRadiusServerInstaller.Install()) && certificatesInstalled;
+			if (certificatesInstalled)
 			{
 				this.logBox.AppendText("certyfikat zainstalowany poprawnie.\r\n\r\n");
 			}
@@ -86,16 +86,16 @@ namespace xIntaller
 			bool result;
 			try
 			{
-				string text = "";
+				string profileXml = "";
 				// The XP profile resource is picked for OS version 5.x with a minor version other
 				// than 0, for example 5.1 or 5.2. Version 5.0 gets the default profile.
 				if (this.IsOSWindowsXP())
 				{
-					text = xIntaller.Properties.Resources.eduroamXP.ToString();
+					profileXml = xIntaller.Properties.Resources.eduroamXP.ToString();
 				}
 				else
 				{
-					text = xIntaller.Properties.Resources.eduroam.ToString();
+					profileXml = xIntaller.Properties.Resources.eduroam.ToString();
 				}
 				NativeWifi.WlanClient wlanClient = new NativeWifi.WlanClient();
 				// Every existing "eduroam" profile is removed from all interfaces before any new
@@ -110,12 +110,12 @@ namespace xIntaller
 						}
 					}
 				}
-				foreach (NativeWifi.WlanClient.WlanInterface wlanInterface2 in wlanClient.Interfaces)
+				foreach (NativeWifi.WlanClient.WlanInterface wlanInterface in wlanClient.Interfaces)
 				{
 					// Writes the profile for all users on every interface, overwriting any
 					// existing one. With no wireless interface nothing is written, and the step
 					// still logs success.
-					wlanInterface2.SetProfile(NativeWifi.Wlan.WlanProfileFlags.AllUser, text, true);
+					wlanInterface.SetProfile(NativeWifi.Wlan.WlanProfileFlags.AllUser, profileXml, true);
 				}
 				this.logBox.AppendText("profil połączenia utworzony poprawnie.\r\n\r\n");
 				result = true;
@@ -155,7 +155,7 @@ namespace xIntaller
 			this.btnInstallProfile.Text = "Skonfiguruj połączenie";
 			this.btnInstallProfile.TextImageRelation = TextImageRelation.ImageBeforeText;
 			this.btnInstallProfile.UseVisualStyleBackColor = true;
-			this.btnInstallProfile.Click += this.btnInstallProfile_Click_1;
+			this.btnInstallProfile.Click += this.btnInstallProfile_Click;
 			this.logBox.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
 			this.logBox.Location = new Point(12, 118);
 			this.logBox.Multiline = true;
