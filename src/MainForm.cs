@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
-using System.Security.Cryptography.X509Certificates;
 
 namespace xIntaller
 {
@@ -21,7 +20,6 @@ namespace xIntaller
 
 		public MainForm()
 		{
-			AppDomain currentDomain = AppDomain.CurrentDomain;
 			// Resolves referenced assemblies from DLLs embedded as manifest resources, matched by
 			// a name ending in "<simple name>.dll". It is hooked before InitializeComponent so it
 			// is in place before any type from such an assembly is first needed.
@@ -43,7 +41,7 @@ namespace xIntaller
 				}
 				return Assembly.Load(assemblyBytes);
 			};
-			currentDomain.AssemblyResolve += resolveEventHandler;
+			AppDomain.CurrentDomain.AssemblyResolve += resolveEventHandler;
 			this.InitializeComponent();
 		}
 
@@ -55,10 +53,9 @@ namespace xIntaller
 			CertInstaller univCaInstaller = new CertInstaller("CN=univ-CA, DC=univ, DC=peltara", "univ_ca");
 			CertInstaller usCaInstaller = new CertInstaller("E=pki@campus.example, CN=Uniwersytet Peltaraski - CA ROOT, OU=US MIVETRA, O=Uniwersytet Peltaraski, L=Peltara, S=Zachodniopomorskie, C=PL", "us_ca");
 			CertInstaller usRadiusServerInstaller = new CertInstaller("E=pki@campus.example, CN=Uniwersytet Peltaraski - Radius Server, OU=US MIVETRA, O=Uniwersytet Peltaraski, S=Zachodniopomorskie, C=PL", "us_radius_server");
-			bool certificatesInstalled = false;
 			// Each certificate is checked and installed on its own. The previous result goes after
 			// the && so a failure does not short-circuit the remaining installs.
-			certificatesInstalled = univCaInstaller.IsInstalled() || univCaInstaller.Install();
+			bool certificatesInstalled = univCaInstaller.IsInstalled() || univCaInstaller.Install();
 			certificatesInstalled = (usCaInstaller.IsInstalled() || usCaInstaller.Install()) && certificatesInstalled;
 			certificatesInstalled = (usRadiusServerInstaller.IsInstalled() || usRadiusServerInstaller.Install()) && certificatesInstalled;
 			if (certificatesInstalled)
@@ -86,16 +83,16 @@ namespace xIntaller
 			bool result;
 			try
 			{
-				string profileXml = "";
+				string profileXml;
 				// The XP profile resource is picked for OS version 5.x with a minor version other
 				// than 0, for example 5.1 or 5.2. Version 5.0 gets the default profile.
 				if (this.IsOSWindowsXP())
 				{
-					profileXml = xIntaller.Properties.Resources.eduroamXP.ToString();
+					profileXml = xIntaller.Properties.Resources.eduroamXP;
 				}
 				else
 				{
-					profileXml = xIntaller.Properties.Resources.eduroam.ToString();
+					profileXml = xIntaller.Properties.Resources.eduroam;
 				}
 				NativeWifi.WlanClient wlanClient = new NativeWifi.WlanClient();
 				// Every existing "eduroam" profile is removed from all interfaces before any new
@@ -131,7 +128,7 @@ namespace xIntaller
 		private bool IsOSWindowsXP()
 		{
 			OperatingSystem osversion = Environment.OSVersion;
-			return (osversion.Version.Major == 5 && osversion.Version.Minor != 0) ? true : false;
+			return osversion.Version.Major == 5 && osversion.Version.Minor != 0;
 		}
 
 		private void btnClose_Click(object sender, EventArgs e)
